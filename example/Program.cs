@@ -22,9 +22,10 @@ static class Program
         copy.copyFrom(response);
         Console.WriteLine("login response: {0} {1} {2} {3} {4}", copy.userName, copy.firstName, copy.lastName, copy.rowId, copy.aliasName);
 
-        Stubs.SignInService service = new Stubs.SignInService("http://127.0.0.1:59699/");
+        string signInServer = "http://127.0.0.1:59699";
+        Stubs.SignInService service = new Stubs.SignInService(signInServer + "/");
         service.start();
-        HomeByMeUtils.HomeByMeLoginBrowser("http://127.0.0.1:59699", "example-client");
+        HomeByMeUtils.HomeByMeLoginBrowser(signInServer, "example-client");
         service.stop();
         string accessToken = HomeByMeUtils.getHBMAccessToken();
         Console.WriteLine("access token: {0}", accessToken);
