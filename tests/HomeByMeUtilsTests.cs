@@ -20,13 +20,16 @@ public class HomeByMeUtilsTests
     [Fact]
     public void tokenWithFutureExpiryIsNotExpired()
     {
-        Assert.False(HomeByMeUtils.isByMePlatformTokenExpired(token(exp(DateTime.Now.AddHours(1)))));
+        Assert.False(HomeByMeUtils.isByMePlatformTokenExpired(token(exp(DateTime.UtcNow.AddHours(1)))));
+        // A standard JWT exp: seconds since 1970 UTC.
+        Assert.False(HomeByMeUtils.isByMePlatformTokenExpired(token("{\"exp\":" + DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds() + "}")));
     }
 
     [Fact]
     public void pastMalformedOrExpiryLessTokensAreExpired()
     {
-        Assert.True(HomeByMeUtils.isByMePlatformTokenExpired(token(exp(DateTime.Now.AddHours(-1)))));
+        Assert.True(HomeByMeUtils.isByMePlatformTokenExpired(token(exp(DateTime.UtcNow.AddHours(-1)))));
+        Assert.True(HomeByMeUtils.isByMePlatformTokenExpired(token("{\"exp\":" + DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeSeconds() + "}")));
         Assert.True(HomeByMeUtils.isByMePlatformTokenExpired("only.two"));
         Assert.True(HomeByMeUtils.isByMePlatformTokenExpired(token("{\"sub\":\"jdoe\"}")));
     }

@@ -68,7 +68,9 @@ namespace DraroTia
             {
                 dynamic jsonHBM = getDecodedJWTPayload(token);
                 var expiry = jsonHBM["exp"];
-                DateTime exp = DateTime.ParseExact(expiry, "yyyyMMddTHHmmssZ", System.Globalization.CultureInfo.InvariantCulture);
+                // A numeric exp is the standard JWT NumericDate: seconds since 1970-01-01 UTC.
+                DateTime exp = expiry is string ? DateTime.ParseExact(expiry, "yyyyMMddTHHmmssZ", System.Globalization.CultureInfo.InvariantCulture)
+                    : DateTimeOffset.FromUnixTimeSeconds((long)expiry).LocalDateTime;
 
                 // Equal times count as not expired.
                 isExpired = exp < DateTime.Now;
@@ -151,7 +153,11 @@ namespace DraroTia
                 try
                 {
                     //add hearing prefix and activate server
-                    http.Prefixes.Add(redirectByMe);
+                    // A listener kept from an earlier login has the prefix already; adding it again throws.
+                    if (!http.Prefixes.Contains(redirectByMe))
+                    {
+                        http.Prefixes.Add(redirectByMe);
+                    }
                     // Throws if the port is taken; the catch below absorbs it and the token stays
                     // empty.
                     http.Start();

@@ -66,9 +66,10 @@ namespace DraroTia
         {
             // Registry.LocalMachine follows the process bitness, so a 32-bit process on 64-bit
             // Windows reads the redirected view.
-            RegistryKey regKey = Registry.LocalMachine.OpenSubKey(SolidworksApplicationKey);
+            RegistryKey appKey = Registry.LocalMachine.OpenSubKey(SolidworksApplicationKey);
 
-            regKey = regKey?.OpenSubKey(loginManagerServiceSubKey);
+            RegistryKey regKey = appKey?.OpenSubKey(loginManagerServiceSubKey);
+            appKey?.Close();
             if (regKey == null)
             {
                 return null;
@@ -84,6 +85,10 @@ namespace DraroTia
             catch (Exception)
             {
                 return null;
+            }
+            finally
+            {
+                regKey.Close();
             }
         }
         /// <summary>
