@@ -22,9 +22,9 @@ namespace DraroTia
         //HTTP server listening for responses at home address
         private static HttpListener http;
 
-        public static byte[] sha256(string inputStirng)
+        public static byte[] sha256(string inputString)
         {
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(inputStirng);
+            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(inputString);
             SHA256Managed hash = new SHA256Managed();
             return hash.ComputeHash(bytes);
         }
@@ -223,11 +223,11 @@ namespace DraroTia
                     accessHBM.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
 
                     // ContentLength must equal the encoded byte count.
-                    var assessBM = System.Text.Encoding.ASCII.GetBytes(postData);
-                    accessHBM.ContentLength = assessBM.Length;
+                    var postDataBytes = System.Text.Encoding.ASCII.GetBytes(postData);
+                    accessHBM.ContentLength = postDataBytes.Length;
 
                     Stream stream = accessHBM.GetRequestStream();
-                    stream.Write(assessBM, 0, assessBM.Length);
+                    stream.Write(postDataBytes, 0, postDataBytes.Length);
                     stream.Close();
 
                     //Sends the HttpWebRequest and waits for a response.
