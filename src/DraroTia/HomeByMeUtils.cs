@@ -171,7 +171,7 @@ namespace DraroTia
 
                     // Sends an HTML success response to the browser
                     HttpListenerResponse response = context.Response;
-                    string responseString = string.Format("<html><body><p><b>Login Successful!</b></p><p>You can close this window and continue using SOLIDWORKS.</p></body></html>");
+                    string responseString = "<html><body><p><b>Login Successful!</b></p><p>You can close this window and continue using SOLIDWORKS.</p></body></html>";
                     var buffer = System.Text.Encoding.UTF8.GetBytes(responseString);
                     response.ContentLength64 = buffer.Length;
                     var responseOutput = response.OutputStream;
@@ -261,7 +261,7 @@ namespace DraroTia
                             {
                                 using (StreamReader r = new StreamReader(errorResponse.GetResponseStream()))
                                 {
-                                    var error = r.ReadToEnd();
+                                    r.ReadToEnd();
                                 }
                             }
                         }
@@ -312,10 +312,10 @@ namespace DraroTia
                 try
                 {
 
-                    json = new JavaScriptSerializer().DeserializeObject(decodedString.ToString());
+                    json = new JavaScriptSerializer().DeserializeObject(decodedString);
 
                 }
-                catch (ArgumentException ex)
+                catch (ArgumentException)
                 {
                     return null;
 

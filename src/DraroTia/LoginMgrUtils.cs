@@ -79,8 +79,7 @@ namespace DraroTia
             {
                 // A missing value gives null. A non-string value, such as a DWORD, makes the cast
                 // throw, and the catch below turns that into null.
-                string regVal = (string)regKey.GetValue(regValStr);
-                return regVal;
+                return (string)regKey.GetValue(regValStr);
             }
             catch (Exception)
             {
